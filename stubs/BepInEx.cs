@@ -1,13 +1,11 @@
 // Stand-in for the BepInEx loader's library: the plug-in attribute, the plug-in base class with its
-// logger and config file, and the config file itself. The loader that finds and starts plug-ins is
-// not rebuilt; example/ does its part.
+// logger and config file, and the config file. The loader that starts plug-ins is example/'s part.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using BepInEx.Configuration;
-using BepInEx.Logging;
 using UnityEngine;
 
 namespace BepInEx
@@ -15,22 +13,25 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
-        public BepInPlugin(string GUID, string Name, string Version)
-        {
-            this.GUID = GUID;
-            this.Name = Name;
-            this.Version = Version;
-        }
+        public BepInPlugin(string GUID, string Name, string Version) => (this.GUID, this.Name) = (GUID, Name);
 
         public string GUID { get; }
         public string Name { get; }
-        public string Version { get; }
     }
 
     public static class Paths
     {
-        /// <summary>Where plug-ins' config files are written: BepInEx/config under the current folder unless set.</summary>
+        /// <summary>BepInEx/config under the current folder unless set.</summary>
         public static string ConfigPath { get; set; } = Path.Combine("BepInEx", "config");
+    }
+
+    public class ManualLogSource
+    {
+        private readonly string sourceName;
+
+        public ManualLogSource(string sourceName) => this.sourceName = sourceName;
+
+        public void LogInfo(object data) => Console.WriteLine($"[Info   : {sourceName}] {data}");
     }
 
     public abstract class BaseUnityPlugin : MonoBehaviour
@@ -47,52 +48,31 @@ namespace BepInEx
     }
 }
 
-namespace BepInEx.Logging
-{
-    public class ManualLogSource
-    {
-        private readonly string sourceName;
-
-        public ManualLogSource(string sourceName) => this.sourceName = sourceName;
-
-        public void LogInfo(object data) => Console.WriteLine($"[Info   : {sourceName}] {data}");
-    }
-}
-
 namespace BepInEx.Configuration
 {
-    public abstract class ConfigEntryBase
-    {
-        internal string Description;
-        internal abstract object BoxedValue { get; }
-    }
-
-    public class ConfigEntry<T> : ConfigEntryBase
+    public class ConfigEntry<T>
     {
         public T Value { get; set; }
-        internal override object BoxedValue => Value;
     }
 
     /// <summary>
-    /// A file of [section] headers and key = value lines, each after its description as ## lines.
-    /// A value found in the file when a key is bound is used in place of the default.
+    /// [section] headers, then each entry's description as ## lines and its key = value. A value that
+    /// the file holds when its key is bound is used in place of the default.
     /// </summary>
     public class ConfigFile
     {
         private readonly string path;
         private readonly Dictionary<(string, string), string> fileValues = new();
-        private readonly Dictionary<(string section, string key), ConfigEntryBase> entries = new();
+        private readonly Dictionary<(string section, string key), (object entry, string text)> entries = new();
 
         public ConfigFile(string path)
         {
             this.path = path;
-            if (!File.Exists(path))
-                return;
             string section = "";
-            foreach (var line in File.ReadAllLines(path).Select(l => l.Trim()))
+            foreach (var line in File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Trim()) : new string[0])
             {
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                    section = line.Substring(1, line.Length - 2);
+                if (line.StartsWith("["))
+                    section = line.Trim('[', ']');
                 else if (!line.StartsWith("#") && line.Contains('='))
                 {
                     var pair = line.Split('=', 2);
@@ -104,32 +84,19 @@ namespace BepInEx.Configuration
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
         {
             if (entries.TryGetValue((section, key), out var bound))
-                return (ConfigEntry<T>)bound;
-            var value = fileValues.TryGetValue((section, key), out var text)
-                ? (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture)
-                : defaultValue;
-            var entry = new ConfigEntry<T> { Value = value, Description = description };
-            entries[(section, key)] = entry;
-            Save();
-            return entry;
-        }
-
-        private void Save()
-        {
-            var lines = new List<string>();
-            foreach (var group in entries.GroupBy(e => e.Key.section))
+                return (ConfigEntry<T>)bound.entry;
+            var entry = new ConfigEntry<T>
             {
-                lines.Add($"[{group.Key}]");
-                foreach (var e in group)
-                {
-                    lines.Add("");
-                    lines.AddRange(e.Value.Description.Split('\n').Select(d => "## " + d));
-                    lines.Add(FormattableString.Invariant($"{e.Key.key} = {e.Value.BoxedValue}"));
-                }
-                lines.Add("");
-            }
+                Value = fileValues.TryGetValue((section, key), out var text)
+                    ? (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture)
+                    : defaultValue,
+            };
+            var comment = string.Concat(description.Split('\n').Select(d => $"## {d}\n"));
+            entries[(section, key)] = (entry, comment + FormattableString.Invariant($"{key} = {entry.Value}\n"));
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            File.WriteAllLines(path, lines);
+            File.WriteAllLines(path, entries.GroupBy(e => e.Key.section)
+                .Select(g => $"[{g.Key}]\n\n" + string.Join("\n", g.Select(e => e.Value.text))));
+            return entry;
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for CSync: synced config entries and their registration. The sync of the host's values to
-// clients needs the game's network session, which is not rebuilt: here every entry keeps its local value.
+// Stand-in for CSync: synced config entries and the register of configs by GUID. Sending the host's
+// values to clients needs the game's network session, which is not here: each entry keeps its own.
 using System;
 using System.Collections.Generic;
 using BepInEx.Configuration;
@@ -24,13 +24,10 @@ namespace CSync.Lib
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class SyncedEntryFieldAttribute : Attribute
-    {
-    }
+    public class SyncedEntryFieldAttribute : Attribute { }
 
     public static class ConfigManager
     {
-        /// <summary>The registered configs by GUID, whose entries would be sent from host to clients.</summary>
         public static readonly Dictionary<string, object> Configs = new();
 
         public static void Register<T>(SyncedConfig2<T> config) where T : SyncedConfig2<T> => Configs[config.GUID] = config;

@@ -1,6 +1,5 @@
-// Stand-in for LethalLib's registration of items and network prefabs. What is registered is kept in
-// these lists, where the start and the tests read it as the game would take it up; the game itself
-// is not rebuilt.
+// Stand-in for LethalLib: what is registered is kept in these lists, where the start and the tests
+// read it as the game would take it up.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,8 +38,6 @@ public static class NetworkPrefabs
 
 public static class Utilities
 {
-    /// <summary>Points a prefab's audio at the game's mixer. The game's audio is not rebuilt, so here there is nothing to do.</summary>
-    public static void FixMixerGroups(GameObject prefab)
-    {
-    }
+    /// <summary>Points a prefab's audio at the game's mixer: the game's audio is not here, so this does nothing.</summary>
+    public static void FixMixerGroups(GameObject prefab) { }
 }

@@ -9,22 +9,16 @@ using System.Reflection;
 
 namespace UnityEngine;
 
-public class Object
-{
-}
+public class Object { }
 
 public class ScriptableObject : Object
 {
     public static T CreateInstance<T>() where T : ScriptableObject => Activator.CreateInstance<T>();
 }
 
-public class Component : Object
-{
-}
+public class Component : Object { }
 
-public class MonoBehaviour : Component
-{
-}
+public class MonoBehaviour : Component { }
 
 public class GameObject : Object
 {
@@ -53,10 +47,7 @@ public class Material : Object
     public int renderQueue;
 }
 
-/// <summary>
-/// Reads the placeholder bundle: a text file, one asset a line, its path followed by its field
-/// values as name=value.
-/// </summary>
+/// <summary>Reads the placeholder bundle: one asset a line, its path, then its field values as name=value.</summary>
 public class AssetBundle : Object
 {
     private readonly Dictionary<string, string[]> assets = new();
@@ -109,6 +100,5 @@ public static class Random
 {
     private static readonly System.Random random = new();
 
-    /// <summary>The upper bound is left out, as in Unity's int overload.</summary>
     public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
 }

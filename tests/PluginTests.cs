@@ -11,8 +11,8 @@ public class PluginTests
     private static readonly string Bundle = Path.Combine(Path.GetDirectoryName(typeof(Plugin).Assembly.Location), "mhafigurinesmod");
     private static string ConfigFile => Path.Combine(Paths.ConfigPath, "LorroFen.MHAFigurinesMod.cfg");
 
-    // Starts the plug-in as the loader does, with the config folder given or a fresh one; returns its log.
-    private static string Load(string configFolder = null)
+    // Starts the plug-in as the loader does, with the bundle edited for this load only; returns the log.
+    private static string Load(string configFolder = null, Func<string, string> edit = null)
     {
         Paths.ConfigPath = configFolder ?? Directory.CreateTempSubdirectory().FullName;
         Items.scrapItems.Clear();
@@ -21,29 +21,17 @@ public class PluginTests
         var log = new StringWriter();
         Console.SetOut(log);
         Console.SetError(log);
-        new GameObject().AddComponent<Plugin>();
-        return log.ToString();
-    }
-
-    private static string LoadWithBundle(Func<string, string> edit)
-    {
         var shipped = File.ReadAllText(Bundle);
-        try
-        {
-            File.WriteAllText(Bundle, edit(shipped));
-            return Load();
-        }
-        finally
-        {
-            File.WriteAllText(Bundle, shipped);
-        }
+        File.WriteAllText(Bundle, edit?.Invoke(shipped) ?? shipped);
+        try { new GameObject().AddComponent<Plugin>(); }
+        finally { File.WriteAllText(Bundle, shipped); }
+        return log.ToString();
     }
 
     [Fact]
     public void LoadRegistersEveryFigurineAsScrapAtDefaultRarity()
     {
         Assert.Contains("is loaded", Load());
-
         Assert.Equal(42, Items.scrapItems.Count);
         Assert.All(Items.scrapItems, s => Assert.Equal((20, Levels.LevelTypes.All), (s.rarity, s.levels)));
         Assert.Equal(Plugin.ItemList.Select(i => i.spawnPrefab), NetworkPrefabs.prefabs);
@@ -60,18 +48,15 @@ public class PluginTests
         var folder = Directory.CreateTempSubdirectory().FullName;
         Load(folder);
         File.WriteAllText(ConfigFile, File.ReadAllText(ConfigFile).Replace("\nShotoFigurine = 20", "\nShotoFigurine = 55"));
-
         Load(folder);
-
         Assert.All(Items.scrapItems, s => Assert.Equal(s.item.itemName == "ShotoFigurine" ? 55 : 20, s.rarity));
     }
 
     [Fact]
     public void PathMissingFromBundleIsLoggedAndSkipped()
     {
-        var log = LoadWithBundle(b => b.Replace("Assets/MHAFigurine/shoto/ShotoFigurine.asset itemName=ShotoFigurine\n", ""));
-
-        Assert.Contains("Assets/MHAFigurine/shoto/ShotoFigurine.asset is not accessible", log);
+        const string path = "Assets/MHAFigurine/shoto/ShotoFigurine.asset";
+        Assert.Contains(path + " is not accessible", Load(edit: b => b.Replace(path, "")));
         Assert.Equal(41, Items.scrapItems.Count);
         Assert.DoesNotContain(Items.scrapItems, s => s.item.itemName == "ShotoFigurine");
         Assert.Equal(7, Items.shopItems.Count);
@@ -82,30 +67,26 @@ public class PluginTests
     public void StoreSellsTheEightFigurinesWithTheirTexts()
     {
         Load();
-
         string[] names = { "ShotoFigurine", "DabiFigurine", "ShigarakiFigurine", "EndeavorFigurine", "AizawaFigurine", "WHMShotoFigurine", "ToyaFigurine", "AllMightFigurine" };
         Assert.Equal(names.Order(), Items.shopItems.Select(s => s.item.itemName).Order());
-        Assert.All(Items.shopItems, s =>
-        {
-            Assert.StartsWith("Figurines for sale!", s.itemInfo.displayText);
-            Assert.True(s.itemInfo.clearPreviousText);
-            Assert.InRange(s.price, 100, 149);
-        });
-        Assert.Equal(8, Items.shopItems.Select(s => s.itemInfo.displayText).Where(t => t.Length > 19).Distinct().Count());
+        Assert.All(Items.shopItems, s => Assert.True(s.itemInfo.clearPreviousText && s.price is >= 100 and <= 149));
+        var texts = Items.shopItems.Select(s => s.itemInfo.displayText).Distinct();
+        Assert.All(texts, t => Assert.Matches("^Figurines for sale!.", t));
+        Assert.Equal(8, texts.Count());
     }
 
     [Fact]
     public void RulesOfRenderQueueAndMoons()
     {
-        var prefab = new GameObject();
         var materials = new[] { 2000, 2999, 3000, 4000 }.Select(q => new Material { renderQueue = q }).ToArray();
+        var prefab = new GameObject();
         prefab.AddComponent<MeshRenderer>().materials = materials;
         Plugin.RemovePostProcessing(prefab);
         Plugin.RemovePostProcessing(null);
         Assert.Equal(new[] { 2900, 2900, 3000, 4000 }, materials.Select(m => m.renderQueue));
 
-        LoadWithBundle(b => b.Replace("itemName=AizawaFigurine", "itemName=testname"));
-        Assert.Equal(Levels.LevelTypes.ArtificeLevel | Levels.LevelTypes.EmbrionLevel, Items.scrapItems.Single(s => s.item.itemName == "testname").levels);
+        Load(edit: b => b.Replace("itemName=AizawaFigurine", "itemName=testname"));
+        Assert.Equal(Levels.LevelTypes.ArtificeLevel | Levels.LevelTypes.EmbrionLevel, Items.scrapItems[0].levels);
         Assert.Equal(41, Items.scrapItems.Count(s => s.levels == Levels.LevelTypes.All));
     }
 }
