@@ -82,14 +82,14 @@ public class Plugin : BaseUnityPlugin
 
         // The asset bundle file "mhafigurinesmod" has to sit in the same folder as this plugin's
         // DLL.
-        var bundleDir = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "mhafigurinesmod");
-        AssetBundle thing = AssetBundle.LoadFromFile(bundleDir);
+        var bundlePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "mhafigurinesmod");
+        AssetBundle bundle = AssetBundle.LoadFromFile(bundlePath);
 
         // Paths that fail to load are logged and skipped, so ItemList can be shorter than
         // ItemAssets. Its order follows ItemAssets.
         foreach (var assetPath in ItemAssets)
         {
-            Item item = thing.LoadAsset<Item>(assetPath);
+            Item item = bundle.LoadAsset<Item>(assetPath);
             if (item == null)
             {
                 Debug.LogError($"{assetPath} is not accessible, please check your asset path again");
