@@ -119,12 +119,9 @@ public class Plugin : BaseUnityPlugin
     {
         if (spawnPrefab != null)
         {
-            MeshRenderer[] componentsInChildren = spawnPrefab.GetComponentsInChildren<MeshRenderer>();
-            MeshRenderer[] array = componentsInChildren;
-            foreach (MeshRenderer meshRenderer in array)
+            foreach (MeshRenderer meshRenderer in spawnPrefab.GetComponentsInChildren<MeshRenderer>())
             {
-                Material[] materials = meshRenderer.materials;
-                foreach (Material material in materials)
+                foreach (Material material in meshRenderer.materials)
                 {
                     if (material.renderQueue < 3000)
                     {
