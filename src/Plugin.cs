@@ -136,7 +136,7 @@ public class Plugin : BaseUnityPlugin
     /// The prefab's materials are changed before it is registered as a network prefab and scrap, so
     /// the registered prefab carries those changes.
     /// </summary>
-    private void RegisterFigurines(Item item, int value)
+    private void RegisterFigurines(Item item, int rarity)
     {
         GameObject spawnPrefab = item.spawnPrefab;
         RemovePostProcessing(spawnPrefab);
@@ -149,11 +149,11 @@ public class Plugin : BaseUnityPlugin
         // all of them.
         if (item.itemName == "testname")
         {
-            Items.RegisterScrap(item, value, Levels.LevelTypes.ArtificeLevel | Levels.LevelTypes.EmbrionLevel);
+            Items.RegisterScrap(item, rarity, Levels.LevelTypes.ArtificeLevel | Levels.LevelTypes.EmbrionLevel);
         }
         else
         {
-            Items.RegisterScrap(item, value, LevelTypes.All);
+            Items.RegisterScrap(item, rarity, LevelTypes.All);
         }
 
 
