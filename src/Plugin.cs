@@ -15,10 +15,6 @@ namespace MHAFigurinesMod;
 
 public class Plugin : BaseUnityPlugin
 {
-    public Plugin()
-    {
-    }
-
     private const string GUID = "LorroFen.MHAFigurinesMod";
     private const string NAME = "MHA Figurines Mod";
     private const string VERSION = "1.5.0";
